@@ -1,0 +1,70 @@
+using System;
+using TouchSocket.Core;
+using TouchSocket.Resources;
+using TouchSocket.Sockets;
+
+namespace TouchSocket.Dmtp.RouterPackages
+{
+    /// <summary>
+    /// 传输数据包，实现IWaitHandle
+    /// </summary>
+    public class DmtpRouterPackageBase : MsgRouterPackage, IWaitResult
+    {
+        internal ByteBlock ByteBlock;
+
+        /// <summary>
+        /// 标识
+        /// </summary>
+        public int Sign { get; set; }
+
+        /// <summary>
+        /// 状态
+        /// </summary>
+        public byte Status { get; set; }
+
+        /// <summary>
+        /// 打包
+        /// </summary>
+        /// <param name="writer"></param>
+        public sealed override void PackageRouter<TWriter>(ref TWriter writer)
+        {
+            // The base route fields are written first, then Sign and Status, so a reader must
+            // consume them in this exact order.
+            base.PackageRouter(ref writer);
+            writer.WriteValue(this.Sign);
+            writer.WriteValue(this.Status);
+        }
+
+        /// <summary>
+        /// 解包。一般情况下，继承后，需要写明当前类型。
+        /// </summary>
+        /// <param name="reader"></param>
+        public sealed override void UnpackageRouter<TReader>(ref TReader reader)
+        {
+            // The read order mirrors PackageRouter; changing either side alone misaligns every
+            // later field.
+            base.UnpackageRouter(ref reader);
+            this.Sign = reader.ReadValue<int>();
+            this.Status = reader.ReadValue<byte>();
+        }
+
+        internal void ThrowStatus()
+        {
+            // Status 1 counts as success and returns without throwing; every other value becomes
+            // an exception.
+            if (this.Status == 1)
+            {
+                return;
+            }
+            switch (this.Status.ToStatus())
+            {
+                case TouchSocketProDmtpStatus.ClientNotFind:
+                    // A missing target gets its own exception type, described with the target id
+                    // rather than the message.
+                    throw new ClientNotFindException(TouchSocketProDmtpStatus.ClientNotFind.GetDescription(this.TargetId));
+                default:
+                    throw new Exception(this.Status.ToStatus().GetDescription(this.Message));
+            }
+        }
+    }
+}
