@@ -7,7 +7,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
     /// 当收到服务器访问后触发的插件
     /// </summary>
     [DynamicMethod]
-    public interface IDmtpRemoteAccessedPlugin : IPlugin
+    public partial interface IDmtpRemoteAccessedPlugin : IPlugin
     {
         /// <summary>
         /// 当收到服务器访问后触发的插件

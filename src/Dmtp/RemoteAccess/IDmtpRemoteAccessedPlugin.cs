@@ -9,15 +9,8 @@ namespace TouchSocket.Dmtp.RemoteAccess
     /// <para>实现接口<see cref="IPlugin"/>接口。</para>
     /// <para>在远程访问过程中后触发。</para>
     /// </summary>
-    public interface IDmtpRemoteAccessedPlugin : IPlugin
+    public partial interface IDmtpRemoteAccessedPlugin : IPlugin
     {
-        /// <summary>
-        /// 远程访问后。 
-        /// </summary>
-        /// <param name="client">有客户端Id触发</param>
-        /// <param name="e">参数</param>
-        /// <returns>表示异步操作</returns>
-        Task OnDmtpRemoteAccessed(IDmtpActorObject client, RemoteAccessedEventArgs e);
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
     /// 当收到服务器访问后
     /// </summary>
     [DynamicMethod]
-    public interface IDmtpRemoteAccessingPlugin : IPlugin
+    public partial interface IDmtpRemoteAccessingPlugin : IPlugin
     {
         /// <summary>
         /// 当收到服务器访问后

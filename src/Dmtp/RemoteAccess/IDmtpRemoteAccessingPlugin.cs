@@ -9,15 +9,8 @@ namespace TouchSocket.Dmtp.RemoteAccess
     /// <para>实现接口<see cref="IPlugin"/>接口。</para>
     /// <para>在远程访问过程中触发。</para>
     /// </summary>
-    public interface IDmtpRemoteAccessingPlugin : IPlugin
+    public partial interface IDmtpRemoteAccessingPlugin : IPlugin
     {
-        /// <summary>
-        /// 远程访问中
-        /// </summary>
-        /// <param name="client">客户端</param>
-        /// <param name="e">事件参数</param> 
-        /// <returns>表示异步操作</returns>
-        Task OnDmtpRemoteAccessing(IDmtpActorObject client, RemoteAccessingEventArgs e);
     }
 
     /// <summary>

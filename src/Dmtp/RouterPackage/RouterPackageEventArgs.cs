@@ -114,28 +114,4 @@ namespace TouchSocket.Dmtp.RouterPackage
             return this.ResponseResultAsync(Result.FromSuccess(msg));
         }
     }
-
-    internal class DefaultResponsePackage : DmtpRouterPackage
-    {
-        public ResultCode Code { get; set; }
-
-        /// <summary>
-        /// A fixed 1024-byte initial buffer for a response code plus message.
-        /// </summary>
-        public override int PackageSize => 1024;
-
-        public override void PackageBody<TWriter>(ref TWriter writer)
-        {
-            base.PackageBody(ref writer);
-            // The code is sent as one byte, so only ResultCode values up to 255 survive the round
-            // trip.
-            writer.WriteValue((byte)this.Code);
-        }
-
-        public override void UnpackageBody<TReader>(ref TReader reader)
-        {
-            base.UnpackageBody(ref reader);
-            this.Code = (ResultCode)reader.ReadValue<byte>();
-        }
-    }
 }

@@ -13,6 +13,11 @@ namespace TouchSocket.Dmtp.RouterPackages
         internal ByteBlock ByteBlock;
 
         /// <summary>
+        /// 元数据，可用于存放一些额外的信息
+        /// </summary>
+        public Metadata Metadata { get; set; }
+
+        /// <summary>
         /// 标识
         /// </summary>
         public int Sign { get; set; }
@@ -33,6 +38,15 @@ namespace TouchSocket.Dmtp.RouterPackages
             base.PackageRouter(ref writer);
             writer.WriteValue(this.Sign);
             writer.WriteValue(this.Status);
+            if (this.Metadata == null)
+            {
+                writer.WriteNull();
+            }
+            else
+            {
+                writer.WriteNotNull();
+                this.Metadata.Package(ref writer);
+            }
         }
 
         /// <summary>
@@ -46,6 +60,15 @@ namespace TouchSocket.Dmtp.RouterPackages
             base.UnpackageRouter(ref reader);
             this.Sign = reader.ReadValue<int>();
             this.Status = reader.ReadValue<byte>();
+            if (reader.ReadIsNull())
+            {
+                this.Metadata = null;
+            }
+            else
+            {
+                this.Metadata = new Metadata();
+                this.Metadata.Unpackage(ref reader);
+            }
         }
 
         internal void ThrowStatus()

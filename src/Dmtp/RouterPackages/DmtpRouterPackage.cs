@@ -1,6 +1,6 @@
 using TouchSocket.Core;
 
-namespace TouchSocket.Dmtp.RouterPackage
+namespace TouchSocket.Dmtp.RouterPackages
 {
     /// <summary>
     /// Dmtp路由包

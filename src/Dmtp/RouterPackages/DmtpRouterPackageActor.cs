@@ -2,11 +2,10 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using TouchSocket.Core;
-using TouchSocket.Dmtp.RouterPackage;
 using TouchSocket.Resources;
 using TouchSocket.Sockets;
 
-namespace TouchSocket.Dmtp.RouterPackage
+namespace TouchSocket.Dmtp.RouterPackages
 {
     /// <summary>
     /// 默认的DmtpRouterPackageActor
@@ -36,7 +35,7 @@ namespace TouchSocket.Dmtp.RouterPackage
         /// <summary>
         /// 接收到路由包后面
         /// </summary>
-        public Func<IDmtpActor, RouterPackage.RouterPackageEventArgs, Task> ReceivedRouterPackageAsync { get; set; }
+        public Func<IDmtpActor, RouterPackageEventArgs, Task> ReceivedRouterPackageAsync { get; set; }
 
         /// <summary>
         /// 接收数据
@@ -259,7 +258,7 @@ namespace TouchSocket.Dmtp.RouterPackage
             {
                 // The response flag is captured so handlers reply on the flag this actor was
                 // given.
-                var eventArgs = new RouterPackage.RouterPackageEventArgs(dmtpRouterPackageBase, this.DmtpActor, this.m_response);
+                var eventArgs = new RouterPackageEventArgs(dmtpRouterPackageBase, this.DmtpActor, this.m_response);
                 await this.ReceivedRouterPackageAsync.Invoke(this.DmtpActor, eventArgs).ConfigureDefaultAwait();
                 return;
             }

@@ -1,0 +1,117 @@
+using TouchSocket.Dmtp.RouterPackages;
+
+namespace DmtpFeatures.Tests;
+
+public class RouterPackageTests
+{
+    private class TextPackage : DmtpRouterPackage
+    {
+        public string Text { get; set; }
+
+        public override int PackageSize => 1024;
+
+        public override void PackageBody<TWriter>(ref TWriter writer)
+        {
+            base.PackageBody(ref writer);
+            writer.WriteString(this.Text);
+        }
+
+        public override void UnpackageBody<TReader>(ref TReader reader)
+        {
+            base.UnpackageBody(ref reader);
+            this.Text = reader.ReadString();
+        }
+    }
+
+    private static void UseRouterPackage(IPluginManager plugins)
+        => plugins.Add(TestHost.Behind<DmtpRouterPackageFeature>(("m_option", new DmtpRouterPackageOption())));
+
+    /// <summary>
+    /// Each client answers with its own Id and the request's text; routing is permitted where
+    /// <paramref name="permit"/> is set.
+    /// </summary>
+    private static async Task<(TcpDmtpService, TcpDmtpClient, TcpDmtpClient)> StartAsync(bool permit)
+    {
+        var port = TestHost.FreePort();
+        var service = await TestHost.StartServiceAsync(port, plugins =>
+        {
+            UseRouterPackage(plugins);
+            plugins.Add<IDmtpActorObject, PackageRouterEventArgs>(typeof(IDmtpRoutingPlugin), (client, e) =>
+            {
+                e.IsPermitOperation = permit;
+                return e.InvokeNext();
+            });
+            plugins.AddDmtpRouterPackagePlugin(async (client, e) =>
+            {
+                var request = e.ReadRouterPackage<TextPackage>();
+                if (request.Text == "fail")
+                {
+                    await e.ResponseFailAsync("refused here");
+                    return;
+                }
+                await e.ResponseAsync(new TextPackage { Text = $"service:{request.Text}:{e.Metadata?["key"]}:{e.SourceId}" });
+            });
+        });
+        Action<IPluginManager> clientPlugins = plugins =>
+        {
+            UseRouterPackage(plugins);
+            plugins.AddDmtpRouterPackagePlugin(async (client, e) =>
+                await e.ResponseAsync(new TextPackage { Text = $"{client.DmtpActor.Id}:{e.ReadRouterPackage<TextPackage>().Text}" }));
+        };
+        return (service, await TestHost.ConnectAsync(port, clientPlugins), await TestHost.ConnectAsync(port, clientPlugins));
+    }
+
+    [Fact]
+    public async Task RequestIsAnsweredByTheServicePlugin()
+    {
+        var (service, client, _) = await StartAsync(false);
+        using (service)
+        {
+            var request = new TextPackage { Text = "hello", Metadata = new Metadata { ["key"] = "value" } };
+            var response = await client.GetDmtpRouterPackageActor().RequestAsync<TextPackage>(request, CancellationToken.None);
+            Assert.Equal($"service:hello:value:{client.DmtpActor.Id}", response.Text);
+        }
+    }
+
+    [Fact]
+    public async Task RequestIsRoutedToAnotherClientById()
+    {
+        var (service, client, other) = await StartAsync(true);
+        using (service)
+        {
+            var request = new TextPackage { Text = "hi", TargetId = other.DmtpActor.Id };
+            var response = await client.GetDmtpRouterPackageActor().RequestAsync<TextPackage>(request, CancellationToken.None);
+            Assert.Equal($"{other.DmtpActor.Id}:hi", response.Text);
+        }
+    }
+
+    [Fact]
+    public async Task MissingTargetAndRefusedRoutingThrow()
+    {
+        var (service, client, other) = await StartAsync(false);
+        using (service)
+        {
+            var actor = client.GetDmtpRouterPackageActor();
+            var refused = await Assert.ThrowsAsync<Exception>(() => actor.RequestAsync<TextPackage>(new TextPackage { TargetId = other.DmtpActor.Id }, CancellationToken.None));
+            Assert.Equal(TouchSocket.Resources.TouchSocketProDmtpStatus.RoutingNotAllowed.GetDescription(string.Empty), refused.Message);
+        }
+        var (permitting, client2, _) = await StartAsync(true);
+        using (permitting)
+        {
+            var missing = await Assert.ThrowsAsync<ClientNotFindException>(() => client2.GetDmtpRouterPackageActor().RequestAsync<TextPackage>(new TextPackage { TargetId = "nobody" }, CancellationToken.None));
+            Assert.Contains("nobody", missing.Message);
+        }
+    }
+
+    [Fact]
+    public async Task FailedResponseIsAFailedResult()
+    {
+        var (service, client, _) = await StartAsync(false);
+        using (service)
+        {
+            var result = await client.GetDmtpRouterPackageActor().RequestAsync(new TextPackage { Text = "fail" }, CancellationToken.None);
+            Assert.Equal(ResultCode.Fail, result.ResultCode);
+            Assert.Equal("refused here", result.Message);
+        }
+    }
+}
