@@ -23,6 +23,23 @@ public class RouterPackageTests
         }
     }
 
+    /// <summary>
+    /// Answers with the request's text, metadata and source, or fails where asked to.
+    /// </summary>
+    private class ServicePlugin : PluginBase, IDmtpRouterPackagePlugin
+    {
+        public async Task OnReceivedRouterPackage(IDmtpActorObject client, RouterPackageEventArgs e)
+        {
+            var request = e.ReadRouterPackage<TextPackage>();
+            if (request.Text == "fail")
+            {
+                await e.ResponseFailAsync("refused here");
+                return;
+            }
+            await e.ResponseAsync(new TextPackage { Text = $"service:{request.Text}:{e.Metadata?["key"]}:{e.SourceId}" });
+        }
+    }
+
     private static void UseRouterPackage(IPluginManager plugins)
         => plugins.Add(TestHost.Behind<DmtpRouterPackageFeature>(("m_option", new DmtpRouterPackageOption())));
 
@@ -41,16 +58,7 @@ public class RouterPackageTests
                 e.IsPermitOperation = permit;
                 return e.InvokeNext();
             });
-            plugins.AddDmtpRouterPackagePlugin(async (client, e) =>
-            {
-                var request = e.ReadRouterPackage<TextPackage>();
-                if (request.Text == "fail")
-                {
-                    await e.ResponseFailAsync("refused here");
-                    return;
-                }
-                await e.ResponseAsync(new TextPackage { Text = $"service:{request.Text}:{e.Metadata?["key"]}:{e.SourceId}" });
-            });
+            plugins.Add(new ServicePlugin());
         });
         Action<IPluginManager> clientPlugins = plugins =>
         {
