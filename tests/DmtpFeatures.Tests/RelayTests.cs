@@ -89,7 +89,7 @@ public class RelayTests
     }
 
     [Fact]
-    public async Task RefusedRegistrationThrowsAndUnregisterClosesThePort()
+    public async Task RefusedRegistrationUnreachableServerAndUnregisterCloseTheirLegs()
     {
         var (refusing, refused) = await StartAsync(false);
         using (refusing)
@@ -103,6 +103,12 @@ public class RelayTests
             var relayPort = TestHost.FreePort();
             var actor = client.GetDmtpRelayActor();
             var listener = await actor.RegisterTcpRelayAsync(Loopback(TestHost.FreePort()), Loopback(relayPort));
+            using (var unreachable = new TcpClient())
+            {
+                // Nothing listens beside the client, so the service closes the outside connection.
+                await unreachable.ConnectAsync(IPAddress.Loopback, relayPort);
+                Assert.Equal(0, await unreachable.GetStream().ReadAsync(new byte[1]).AsTask().WaitAsync(TimeSpan.FromSeconds(5)));
+            }
             var relayService = (IRelayService)service.Resolver.Resolve(typeof(IRelayService));
             Assert.Equal(listener.RelayId, Assert.Single(relayService.GetAllRelayListeners()).RelayId);
             Assert.True((await actor.UnregisterRelayAsync(listener.RelayId, "done")).IsSuccess);

@@ -79,4 +79,40 @@ public class RemoteStreamTests
             Assert.Equal(TouchSocketProDmtpStatus.StreamBucketNull.GetDescription(), missing.Message);
         }
     }
+
+    [Fact]
+    public async Task RoutedLoadReachesAnotherClientAndOrdersAfterDisposeFindNoStream()
+    {
+        var port = TestHost.FreePort();
+        using var service = await TestHost.StartServiceAsync(port, plugins =>
+        {
+            UseRemoteStream(plugins);
+            plugins.Add<IDmtpActorObject, PackageRouterEventArgs>(typeof(IDmtpRoutingPlugin), (c, e) =>
+            {
+                e.IsPermitOperation = e.RouterType == DmtpRemoteStreamUtility.LoadRemoteStream;
+                return e.InvokeNext();
+            });
+        });
+        var owner = await TestHost.ConnectAsync(port, plugins =>
+        {
+            UseRemoteStream(plugins);
+            plugins.AddDmtpRemoteStreamPlugin(async (c, e) =>
+            {
+                e.IsPermitOperation = true;
+                await e.WaitingLoadStreamAsync(new MemoryStream(new byte[] { 7, 8, 9 }), CancellationToken.None);
+            });
+        });
+        var client = await TestHost.ConnectAsync(port, UseRemoteStream);
+
+        var stream = await client.GetDmtpRemoteStreamActor().LoadRemoteStreamAsync(owner.DmtpActor.Id, null, CancellationToken.None);
+        var read = new byte[4];
+        Assert.Equal(3, stream.Read(read, 1, 3));
+        Assert.Equal(new byte[] { 0, 7, 8, 9 }, read);
+        await stream.DisposeAsync();
+
+        var gone = Assert.Throws<Exception>(() => stream.Read(read, 0, 3));
+        var template = TouchSocketProDmtpStatus.ResourceHandleNotFind.GetDescription().Split("{0}");
+        Assert.StartsWith(template[0], gone.Message);
+        Assert.EndsWith(template[1], gone.Message);
+    }
 }
