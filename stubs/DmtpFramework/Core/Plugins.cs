@@ -1,4 +1,5 @@
 // Stand-in for the Dmtp framework, which cannot be had here: the plugin chain the library calls.
+using System.Collections.Concurrent;
 using System.Reflection;
 
 namespace TouchSocket.Core;
@@ -93,6 +94,7 @@ public interface IPluginManager
 
 public class PluginManager : IPluginManager
 {
+    private static readonly ConcurrentDictionary<Type, Func<object, object, PluginEventArgs, Task>> s_callers = new();
     private readonly List<(Type Type, object Plugin, Func<object, PluginEventArgs, Task> Func)> m_entries = new();
 
     public PluginManager(IResolver resolver) => this.Resolver = resolver;
@@ -142,7 +144,7 @@ public class PluginManager : IPluginManager
         {
             chain = this.m_entries
                 .Where(a => a.Type == pluginType || pluginType.IsInstanceOfType(a.Plugin))
-                .Select(a => a.Func ?? CallPlugin(pluginType, a.Plugin))
+                .Select(a => a.Func ?? ((s, e) => s_callers.GetOrAdd(pluginType, Caller)(a.Plugin, s, e)))
                 .ToArray();
         }
         var index = 0;
@@ -155,15 +157,15 @@ public class PluginManager : IPluginManager
     /// Calls the interface's one method through the library's generated helper where one exists,
     /// else by reflection.
     /// </summary>
-    private static Func<object, PluginEventArgs, Task> CallPlugin(Type pluginType, object plugin)
+    private static Func<object, object, PluginEventArgs, Task> Caller(Type pluginType)
     {
         var method = pluginType.GetMethods()[0];
         var helper = pluginType.Assembly.GetType($"TouchSocket.Core.__Internals.__{pluginType.FullName.Replace('.', '_')}MethodExtension");
         var name = $"{method.Name}_{string.Join("_", method.GetParameters().Select(p => p.ParameterType.Name))}ClassProperty";
         if (helper?.GetProperty(name, BindingFlags.Public | BindingFlags.Static)?.GetValue(null) is IDynamicMethodInfo info)
         {
-            return (s, e) => (Task)info.Invoke(plugin, new object[] { s, e });
+            return (plugin, s, e) => (Task)info.Invoke(plugin, new object[] { s, e });
         }
-        return (s, e) => (Task)method.Invoke(plugin, new object[] { s, e });
+        return (plugin, s, e) => (Task)method.Invoke(plugin, new object[] { s, e });
     }
 }
