@@ -144,7 +144,7 @@ public class PluginManager : IPluginManager
         {
             chain = this.m_entries
                 .Where(a => a.Type == pluginType || pluginType.IsInstanceOfType(a.Plugin))
-                .Select(a => a.Func ?? ((s, e) => s_callers.GetOrAdd(pluginType, Caller)(a.Plugin, s, e)))
+                .Select(a => a.Func ?? ((source, args) => s_callers.GetOrAdd(pluginType, Caller)(a.Plugin, source, args)))
                 .ToArray();
         }
         var index = 0;
