@@ -26,10 +26,18 @@ public sealed class TcpDmtpClientFactory : TcpDmtpClientFactory<TcpDmtpClient>
     protected override async Task<TcpDmtpClient> CreateClient(TouchSocketConfig config, CancellationToken cancellationToken)
     {
         var tcpDmtp = new TcpDmtpClient();
-        // Setup must finish before connecting, since ConnectAsync uses the config applied here; if
-        // either step throws, no client is returned to the pool.
-        await tcpDmtp.SetupAsync(config).ConfigureDefaultAwait();
-        await tcpDmtp.ConnectAsync(cancellationToken).ConfigureDefaultAwait();
-        return tcpDmtp;
+        try
+        {
+            // Setup must finish before connecting, since ConnectAsync uses the config applied here;
+            // if either step throws, the client is disposed and none is returned to the pool.
+            await tcpDmtp.SetupAsync(config).ConfigureDefaultAwait();
+            await tcpDmtp.ConnectAsync(cancellationToken).ConfigureDefaultAwait();
+            return tcpDmtp;
+        }
+        catch
+        {
+            tcpDmtp.Dispose();
+            throw;
+        }
     }
 }

@@ -47,6 +47,7 @@ public class RemoteStreamTests
             Assert.Equal(5, await stream.ReadAsync(read, 0, read.Length));
             Assert.Equal(bytes, read[..5]);
             await stream.SetLengthAsync(4);
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => stream.ReadAsync(read, 0, read.Length, new CancellationToken(true)));
             await stream.DisposeAsync();
 
             var result = await waited.Task.WaitAsync(TimeSpan.FromSeconds(10));

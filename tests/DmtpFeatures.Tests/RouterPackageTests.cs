@@ -45,9 +45,9 @@ public class RouterPackageTests
 
     /// <summary>
     /// Each client answers with its own Id and the request's text; routing is permitted where
-    /// <paramref name="permit"/> is set.
+    /// <paramref name="permit"/> is set. <paramref name="observe"/> adds the clients' first plugins.
     /// </summary>
-    private static async Task<(TcpDmtpService, TcpDmtpClient, TcpDmtpClient)> StartAsync(bool permit)
+    private static async Task<(TcpDmtpService, TcpDmtpClient, TcpDmtpClient)> StartAsync(bool permit, Action<IPluginManager> observe = null)
     {
         var port = TestHost.FreePort();
         var service = await TestHost.StartServiceAsync(port, plugins =>
@@ -62,6 +62,7 @@ public class RouterPackageTests
         });
         Action<IPluginManager> clientPlugins = plugins =>
         {
+            observe?.Invoke(plugins);
             UseRouterPackage(plugins);
             plugins.AddDmtpRouterPackagePlugin(async (client, e) =>
                 await e.ResponseAsync(new TextPackage { Text = $"{client.DmtpActor.Id}:{e.ReadRouterPackage<TextPackage>().Text}" }));
@@ -103,11 +104,21 @@ public class RouterPackageTests
             var refused = await Assert.ThrowsAsync<Exception>(() => actor.RequestAsync<TextPackage>(new TextPackage { TargetId = other.DmtpActor.Id }, CancellationToken.None));
             Assert.Equal(TouchSocket.Resources.TouchSocketProDmtpStatus.RoutingNotAllowed.GetDescription(string.Empty), refused.Message);
         }
-        var (permitting, client2, _) = await StartAsync(true);
+        string replyTarget = null;
+        var (permitting, client2, _) = await StartAsync(true, plugins => plugins.Add<IDmtpActorObject, DmtpMessageEventArgs>(typeof(IDmtpReceivedPlugin), (c, e) =>
+        {
+            var reply = new DmtpRouterPackageBase();
+            var reader = new BytesReader(e.DmtpMessage.Memory);
+            reply.UnpackageRouter(ref reader);
+            replyTarget = reply.TargetId;
+            return e.InvokeNext();
+        }));
         using (permitting)
         {
             var missing = await Assert.ThrowsAsync<ClientNotFindException>(() => client2.GetDmtpRouterPackageActor().RequestAsync<TextPackage>(new TextPackage { TargetId = "nobody" }, CancellationToken.None));
             Assert.Contains("nobody", missing.Message);
+            // The error reply is addressed back to the sender, so a routing peer would pass it on.
+            Assert.Equal(client2.DmtpActor.Id, replyTarget);
         }
     }
 

@@ -23,14 +23,4 @@ public abstract class DmtpRemoteStream : Stream
     /// 异步的设置当前流的长度。
     /// </summary>
     public abstract Task SetLengthAsync(long value);
-
-    /// <summary>
-    /// 异步释放资源。
-    /// </summary>
-    public override ValueTask DisposeAsync()
-    {
-        // Stream.DisposeAsync would run Dispose(bool), which sends the dispose order; the derived
-        // DisposeAsync sends its own after this returns, so nothing runs here.
-        return default;
-    }
 }

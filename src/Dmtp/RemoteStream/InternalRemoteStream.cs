@@ -206,7 +206,7 @@ internal class InternalRemoteStream : DmtpRemoteStream
         waitStreamOrder.TargetId = this.m_targetId;
         waitStreamOrder.SourceId = this.m_dmtpActor.Id;
         // Any exception inside the try counts as a failed attempt and the loop moves on. Only the
-        // not-connected check below escapes at once.
+        // not-connected check below and a cancellation escape at once.
         for (var i = 0; i < this.TryCount; i++)
         {
             if (!this.m_dmtpActor.Online)
@@ -227,20 +227,23 @@ internal class InternalRemoteStream : DmtpRemoteStream
                 await waitData.WaitAsync(cancellationToken).ConfigureDefaultAwait();
                 switch (waitData.Status)
                 {
-                    // SetRunning means a reply arrived. Timeout, cancel and dispose fall through
-                    // to the next attempt.
+                    // SetRunning means a reply arrived. Timeout and dispose fall through to the
+                    // next attempt.
                     case WaitDataStatus.SetRunning:
                         {
                             return (WaitStreamOrder)waitData.CompletedData;
                         }
-                    case WaitDataStatus.Overtime:
                     case WaitDataStatus.Canceled:
+                        {
+                            throw new OperationCanceledException(cancellationToken);
+                        }
+                    case WaitDataStatus.Overtime:
                     case WaitDataStatus.Disposed:
                     default:
                         break;
                 }
             }
-            catch
+            catch when (!cancellationToken.IsCancellationRequested)
             {
             }
             finally
@@ -468,7 +471,7 @@ internal class InternalRemoteStream : DmtpRemoteStream
     {
         // Same order as Dispose: the base is disposed first, then a DisposeType order is sent, and
         // an exception is thrown if the owner does not confirm.
-        await base.DisposeAsync().ConfigureDefaultAwait();
+        base.Dispose(true);
 
         var waitStreamOrder = new WaitStreamOrder()
         {

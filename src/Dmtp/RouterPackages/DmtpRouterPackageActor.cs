@@ -83,7 +83,8 @@ namespace TouchSocket.Dmtp.RouterPackages
                         {
                             routerPackage.Status = TouchSocketProDmtpStatus.RoutingNotAllowed.ToValue();
                         }
-                        // The header's ids are not swapped before this reply is sent.
+                        // The ids are swapped, so the reply is addressed back to the sender.
+                        routerPackage.SwitchId();
                         await this.DmtpActor.SendAsync(this.m_response, routerPackage).ConfigureDefaultAwait();
                     }
                     else

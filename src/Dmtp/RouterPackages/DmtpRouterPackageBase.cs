@@ -83,8 +83,8 @@ namespace TouchSocket.Dmtp.RouterPackages
             {
                 case TouchSocketProDmtpStatus.ClientNotFind:
                     // A missing target gets its own exception type, described with the target id
-                    // rather than the message.
-                    throw new ClientNotFindException(TouchSocketProDmtpStatus.ClientNotFind.GetDescription(this.TargetId));
+                    // (the source of the swapped reply) rather than the message.
+                    throw new ClientNotFindException(TouchSocketProDmtpStatus.ClientNotFind.GetDescription(this.SourceId));
                 default:
                     throw new Exception(this.Status.ToStatus().GetDescription(this.Message));
             }
