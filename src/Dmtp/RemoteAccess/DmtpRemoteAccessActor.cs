@@ -76,12 +76,12 @@ namespace TouchSocket.Dmtp.RemoteAccess
                             }
                             else
                             {
-                                remoteAccessPackage.Status = 8;//找不到Id
+                                remoteAccessPackage.Status = (byte)RemoteAccessStatus.ClientNotFind;
                             }
                         }
                         else
                         {
-                            remoteAccessPackage.Status = 9;//继续转发失败。
+                            remoteAccessPackage.Status = (byte)RemoteAccessStatus.RoutingNotAllowed;
                         }
                         remoteAccessPackage.SwitchId();
                         await this.DmtpActor.SendAsync(m_remoteAccess_Response, remoteAccessPackage).ConfigureDefaultAwait();
@@ -189,7 +189,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                 {
                     if (accessingArgs.Executed)
                     {
-                        remoteAccess.Status = 1;
+                        remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                     }
                     else
                     {
@@ -203,7 +203,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                                         {
                                             Directory.CreateDirectory(option.Path);
                                         }
-                                        remoteAccess.Status = 1;
+                                        remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                     }
                                     break;
                                 }
@@ -216,7 +216,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                                         {
                                             Directory.Delete(option.Path, true);
                                         }
-                                        remoteAccess.Status = 1;
+                                        remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                     }
                                     else
                                     {
@@ -224,7 +224,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                                         {
                                             File.Delete(option.Path);
                                         }
-                                        remoteAccess.Status = 1;
+                                        remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                     }
                                     break;
                                 }
@@ -234,32 +234,32 @@ namespace TouchSocket.Dmtp.RemoteAccess
                                     {
                                         if (Directory.Exists(option.TargetPath))
                                         {
-                                            remoteAccess.Status = 6;//目标已存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.DirectoryExisted;
                                         }
                                         else if (!Directory.Exists(option.Path))
                                         {
-                                            remoteAccess.Status = 3;//不存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.DirectoryNotExists;
                                         }
                                         else
                                         {
                                             DirectoryUtility.CopyDirectory(option.Path, option.TargetPath);
-                                            remoteAccess.Status = 1;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                         }
                                     }
                                     else
                                     {
                                         if (File.Exists(option.TargetPath))
                                         {
-                                            remoteAccess.Status = 7;//目标已存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.FileExisted;
                                         }
                                         else if (!File.Exists(option.Path))
                                         {
-                                            remoteAccess.Status = 4;//不存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.FileNotExists;
                                         }
                                         else
                                         {
                                             File.Copy(option.Path, option.TargetPath);
-                                            remoteAccess.Status = 1;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                         }
                                     }
                                     break;
@@ -270,32 +270,32 @@ namespace TouchSocket.Dmtp.RemoteAccess
                                     {
                                         if (Directory.Exists(option.TargetPath))
                                         {
-                                            remoteAccess.Status = 6;//目标已存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.DirectoryExisted;
                                         }
                                         else if (!Directory.Exists(option.Path))
                                         {
-                                            remoteAccess.Status = 3;//不存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.DirectoryNotExists;
                                         }
                                         else
                                         {
                                             Directory.Move(option.Path, option.TargetPath);
-                                            remoteAccess.Status = 1;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                         }
                                     }
                                     else
                                     {
                                         if (File.Exists(option.TargetPath))
                                         {
-                                            remoteAccess.Status = 7;//目标已存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.FileExisted;
                                         }
                                         else if (!File.Exists(option.Path))
                                         {
-                                            remoteAccess.Status = 4;//不存在
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.FileNotExists;
                                         }
                                         else
                                         {
                                             File.Move(option.Path, option.TargetPath);
-                                            remoteAccess.Status = 1;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                         }
                                     }
                                     break;
@@ -316,11 +316,11 @@ namespace TouchSocket.Dmtp.RemoteAccess
 
                                             this.GetDirectoryInfo(option.Path, ref info);
                                             remoteAccess.DirectoryInfo = info;
-                                            remoteAccess.Status = 1;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                         }
                                         else
                                         {
-                                            remoteAccess.Status = 3;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.DirectoryNotExists;
                                         }
                                     }
                                     else
@@ -330,11 +330,11 @@ namespace TouchSocket.Dmtp.RemoteAccess
                                             var info = new RemoteFileInfo();
                                             this.GetFileInfo(option.Path, ref info);
                                             remoteAccess.FileInfo = info;
-                                            remoteAccess.Status = 1;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.Success;
                                         }
                                         else
                                         {
-                                            remoteAccess.Status = 4;
+                                            remoteAccess.Status = (byte)RemoteAccessStatus.FileNotExists;
                                         }
                                     }
                                     break;
@@ -344,13 +344,13 @@ namespace TouchSocket.Dmtp.RemoteAccess
                 }
                 else
                 {
-                    remoteAccess.Status = 2;
+                    remoteAccess.Status = (byte)RemoteAccessStatus.RemoteRefuse;
                     remoteAccess.Message = accessingArgs.Message;
                 }
             }
             catch (Exception ex)
             {
-                remoteAccess.Status = 5;
+                remoteAccess.Status = (byte)RemoteAccessStatus.ExceptionOccurred;
                 remoteAccess.Message = ex.Message;
             }
 

@@ -73,9 +73,8 @@ namespace TouchSocket.Dmtp.RouterPackages
 
         internal void ThrowStatus()
         {
-            // Status 1 counts as success and returns without throwing; every other value becomes
-            // an exception.
-            if (this.Status == 1)
+            // Success returns without throwing; every other value becomes an exception.
+            if (this.Status == TouchSocketProDmtpStatus.Success.ToValue())
             {
                 return;
             }
