@@ -25,18 +25,18 @@ public sealed class HttpDmtpClientFactory : HttpDmtpClientFactory<HttpDmtpClient
     /// <inheritdoc/>
     protected override async Task<HttpDmtpClient> CreateClient(TouchSocketConfig config, CancellationToken cancellationToken)
     {
-        var tcpDmtp = new HttpDmtpClient();
+        var httpDmtp = new HttpDmtpClient();
         try
         {
             // Setup must finish before connecting, since ConnectAsync uses the config applied here;
             // if either step throws, the client is disposed and none is returned to the pool.
-            await tcpDmtp.SetupAsync(config).ConfigureDefaultAwait();
-            await tcpDmtp.ConnectAsync(cancellationToken).ConfigureDefaultAwait();
-            return tcpDmtp;
+            await httpDmtp.SetupAsync(config).ConfigureDefaultAwait();
+            await httpDmtp.ConnectAsync(cancellationToken).ConfigureDefaultAwait();
+            return httpDmtp;
         }
         catch
         {
-            tcpDmtp.Dispose();
+            httpDmtp.Dispose();
             throw;
         }
     }

@@ -16,11 +16,11 @@ namespace TouchSocket.Dmtp.Relay
         /// <returns></returns>
         public static DmtpRelayFeature UseDmtpRelay(this IPluginManager pluginManager, Action<DmtpRelayOption> options)
         {
-            var DmtpRelayOption = new DmtpRelayOption();
+            var dmtpRelayOption = new DmtpRelayOption();
             // The callback runs before the feature is built, so any option it sets is in place at
             // construction time.
-            options.Invoke(DmtpRelayOption);
-            var plugin = new DmtpRelayFeature(DmtpRelayOption, pluginManager.Resolver);
+            options.Invoke(dmtpRelayOption);
+            var plugin = new DmtpRelayFeature(dmtpRelayOption, pluginManager.Resolver);
             // The same instance is registered and returned, so the caller can adjust the plugin
             // that is actually running.
             pluginManager.Add<DmtpRelayFeature>(plugin);

@@ -54,7 +54,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <returns>是否终止后续通信。</returns>
         public async Task<bool> InputReceivedData(DmtpMessage message)
         {
-            BytesReader byteBlock = new BytesReader(message.Memory);
+            BytesReader reader = new BytesReader(message.Memory);
 
             if (message.ProtocolFlags == m_remoteAccess_Request)
             {
@@ -62,7 +62,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                 {
                     var remoteAccessPackage = new WaitRemoteAccess();
 
-                    remoteAccessPackage.UnpackageRouter(ref byteBlock);
+                    remoteAccessPackage.UnpackageRouter(ref reader);
 
                     if (remoteAccessPackage.Route && this.DmtpActor.AllowRoute)
                     {
@@ -87,7 +87,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                         await this.DmtpActor.SendAsync(m_remoteAccess_Response, remoteAccessPackage).ConfigureDefaultAwait();
                         return true;
                     }
-                    remoteAccessPackage.UnpackageBody(ref byteBlock);
+                    remoteAccessPackage.UnpackageBody(ref reader);
                     _ = EasyTask.SafeRun(this.RemoteAccessThis, remoteAccessPackage);
                     return true;
                 }
@@ -102,7 +102,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                 try
                 {
                     var remoteAccessPackage = new WaitRemoteAccess();
-                    remoteAccessPackage.UnpackageRouter(ref byteBlock);
+                    remoteAccessPackage.UnpackageRouter(ref reader);
                     if (this.DmtpActor.AllowRoute && remoteAccessPackage.Route)
                     {
                         var actor = await this.DmtpActor.TryFindDmtpActor(remoteAccessPackage.TargetId).ConfigureDefaultAwait();
@@ -114,7 +114,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     }
                     else
                     {
-                        remoteAccessPackage.UnpackageBody(ref byteBlock);
+                        remoteAccessPackage.UnpackageBody(ref reader);
                         this.DmtpActor.WaitHandlePool.Set(remoteAccessPackage);
                     }
                 }

@@ -44,7 +44,7 @@ namespace TouchSocket.Dmtp.RouterPackages
         {
             // The reader only wraps the incoming memory, so the router header is parsed without
             // copying.
-            var byteBlock = new BytesReader(message.Memory);
+            var reader = new BytesReader(message.Memory);
 
             // Both flags start at zero until SetProtocolFlags runs, so before that the check
             // matches only traffic on flag 0.
@@ -55,7 +55,7 @@ namespace TouchSocket.Dmtp.RouterPackages
                     var routerPackage = new DmtpRouterPackageBase();
                     // Only the router header is read here. The body stays in the raw memory and is
                     // forwarded unchanged or copied below.
-                    routerPackage.UnpackageRouter(ref byteBlock);
+                    routerPackage.UnpackageRouter(ref reader);
                     //处理路由包
                     if (routerPackage.Route && this.DmtpActor.AllowRoute)
                     {
@@ -114,7 +114,7 @@ namespace TouchSocket.Dmtp.RouterPackages
                 try
                 {
                     var routerPackage = new DmtpRouterPackageBase();
-                    routerPackage.UnpackageRouter(ref byteBlock);
+                    routerPackage.UnpackageRouter(ref reader);
                     //处理路由包
                     if (this.DmtpActor.AllowRoute && routerPackage.Route)
                     {
