@@ -69,12 +69,12 @@ namespace TouchSocket.Dmtp.RouterPackages
             // and Status are kept.
             if (package == this.m_packageBase)
             {
-                ((RouterPackage)package).SwitchId();
+                package.SwitchId();
             }
             else
             {
                 package.Sign = this.m_packageBase.Sign;
-                package.Status = TouchSocketProDmtpStatusExtension.ToValue(TouchSocketProDmtpStatus.Success);
+                package.Status = TouchSocketProDmtpStatus.Success.ToValue();
                 package.SourceId = this.m_packageBase.TargetId;
                 package.TargetId = this.m_packageBase.SourceId;
             }
@@ -83,8 +83,8 @@ namespace TouchSocket.Dmtp.RouterPackages
             // used after this scope.
             using (var byteBlock = new ByteBlock(package.PackageSize))
             {
-                var package1 = byteBlock;
-                package.Package(ref package1);
+                var writer = byteBlock;
+                package.Package(ref writer);
                 // Replies go out on the response protocol number given to the constructor, not the
                 // one the request came in on.
                 await this.m_dmtpActor.SendAsync(this.m_response, byteBlock.Memory).ConfigureDefaultAwait();
