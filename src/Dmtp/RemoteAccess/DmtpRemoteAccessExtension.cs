@@ -32,7 +32,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求创建文件夹
         /// </summary>
-        public static async Task<Result> CreateDirectoryAsync<TRpcActor>(this TRpcActor rpcActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<Result> CreateDirectoryAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -44,7 +44,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Metadata = metadata,
                     Path = path
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 return tts.CheckCancellationResult(result.Result);
             }
             finally
@@ -56,7 +56,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求删除文件夹
         /// </summary>
-        public static async Task<Result> DeleteDirectoryAsync<TRpcActor>(this TRpcActor rpcActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<Result> DeleteDirectoryAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -68,7 +68,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Metadata = metadata,
                     Path = path
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 return tts.CheckCancellationResult(result.Result);
             }
             finally
@@ -80,7 +80,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求删除文件
         /// </summary>
-        public static async Task<Result> DeleteFileAsync<TRpcActor>(this TRpcActor rpcActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<Result> DeleteFileAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -92,7 +92,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Metadata = metadata,
                     Path = path
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 return tts.CheckCancellationResult(result.Result);
             }
             finally
@@ -104,7 +104,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求复制文件夹
         /// </summary>
-        public static async Task<Result> DirectoryCopyAsync<TRpcActor>(this TRpcActor rpcActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<Result> DirectoryCopyAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -117,7 +117,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Path = path,
                     TargetPath = targetPath
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 return tts.CheckCancellationResult(result.Result);
             }
             finally
@@ -129,7 +129,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求移动文件夹
         /// </summary>
-        public static async Task<Result> DirectoryMoveAsync<TRpcActor>(this TRpcActor rpcActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<Result> DirectoryMoveAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -142,7 +142,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Path = path,
                     TargetPath = targetPath
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 return tts.CheckCancellationResult(result.Result);
             }
             finally
@@ -154,7 +154,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求复制文件
         /// </summary>
-        public static async Task<Result> FileCopyAsync<TRpcActor>(this TRpcActor rpcActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<Result> FileCopyAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -167,7 +167,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Path = path,
                     TargetPath = targetPath
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 return tts.CheckCancellationResult(result.Result);
             }
             finally
@@ -179,7 +179,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求移动文件
         /// </summary>
-        public static async Task<Result> FileMoveAsync<TRpcActor>(this TRpcActor rpcActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<Result> FileMoveAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, string targetPath, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -192,7 +192,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Path = path,
                     TargetPath = targetPath
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 return tts.CheckCancellationResult(result.Result);
             }
             finally
@@ -204,7 +204,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求文件夹详细
         /// </summary>
-        public static async Task<RemoteDirectoryInfoResult> GetDirectoryInfoAsync<TRpcActor>(this TRpcActor rpcActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<RemoteDirectoryInfoResult> GetDirectoryInfoAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -216,7 +216,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Metadata = metadata,
                     Path = path
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 var rs = tts.CheckCancellationResult(result.Result);
                 return new RemoteDirectoryInfoResult(result.DirectoryInfo, rs.ResultCode, rs.Message);
             }
@@ -229,7 +229,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
         /// <summary>
         /// 请求文件详细
         /// </summary>
-        public static async Task<RemoteFileInfoResult> GetFileInfoAsync<TRpcActor>(this TRpcActor rpcActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRpcActor : IDmtpRemoteAccessActor
+        public static async Task<RemoteFileInfoResult> GetFileInfoAsync<TRemoteAccessActor>(this TRemoteAccessActor remoteAccessActor, string path, Metadata metadata = default, int millisecondsTimeout = 5 * 1000, CancellationToken cancellationToken = default) where TRemoteAccessActor : IDmtpRemoteAccessActor
         {
             TimeoutTokenSource tts = new TimeoutTokenSource(millisecondsTimeout, cancellationToken);
             try
@@ -241,7 +241,7 @@ namespace TouchSocket.Dmtp.RemoteAccess
                     Metadata = metadata,
                     Path = path
                 };
-                var result = await rpcActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
+                var result = await remoteAccessActor.RemoteAccessAsync(message, tts.Token).ConfigureDefaultAwait();
                 var rs = tts.CheckCancellationResult(result.Result);
                 return new RemoteFileInfoResult(result.FileInfo, rs.ResultCode, rs.Message);
             }
